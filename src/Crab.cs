@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UI;
 
 /// <summary>
 /// Spine-driven crab that reacts to player results. All animation calls use track 0, so each new
