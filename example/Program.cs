@@ -13,21 +13,29 @@ public static class Program
 
 	public static void Main ()
 	{
-		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Start ();
+		string line;
+		while ((line = Console.ReadLine ()) != null) Execute (line);
+	}
+
+	/// <summary>Registers the scenes and prefabs and loads HomeScene.</summary>
+	public static void Start ()
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Scenes.Register ();
 		SceneManager.LoadScene ("HomeScene");
 		Engine.Frame ();
-		string line;
-		while ((line = Console.ReadLine ()) != null) {
-			string[] words = line.Split (' ', StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0 || words [0].StartsWith ("#")) continue;
-			Console.WriteLine ("> " + line.Trim ());
-			try {
-				Command (words);
-			} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
-				Console.WriteLine ("usage: seed N | wait S | click OBJECT METHOD [SENDER] | tap I | drag I L | throw I | show");
-			}
+	}
+
+	public static void Execute (string line)
+	{
+		string[] words = line.Split (' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words [0].StartsWith ("#")) return;
+		Console.WriteLine ("> " + line.Trim ());
+		try {
+			Command (words);
+		} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
+			Console.WriteLine ("usage: seed N | wait S | click OBJECT METHOD [SENDER] | tap I | drag I L | throw I | show");
 		}
 	}
 

@@ -261,6 +261,7 @@ static class Scenes
 		octopus.Slots = Slots (octopus.transform);
 		octopus.laneNumber = 1;
 		octopus.VehicleKind = "Octopus";
+		octopus.gameScript = game;
 		game.Octopus = octopus;
 
 		game.OctoMission = BuildMission (game);

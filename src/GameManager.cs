@@ -285,8 +285,7 @@ public class GameManager : MonoBehaviour
 	public static int GetHighscoreAt10Level (int level)
 	{
 		// Only multiples of ten have a stored score. Levels 10 to 50 map to index 0 to 4, for
-		// example 30 gives 30 / 10 - 1 = 2; level 0 or above 50 gives an index outside the
-		// five-entry list.
+		// example 30 gives 30 / 10 - 1 = 2.
 		if (level % 10 == 0)
 		{
 			if (! gotHighscoreAt10LevelProperty)
@@ -305,11 +304,11 @@ public class GameManager : MonoBehaviour
 
 	/// <summary>
 	/// Returns true only when the score strictly beats the stored one, so an equal score is not a
-	/// new highscore. Levels that are not multiples of ten always return false.
+	/// new highscore. Levels that are not multiples of ten, and level 60, always return false.
 	/// </summary>
 	public static bool UpdateHighsoreAt10Level (int level, int score)
 	{
-		if (level % 10 == 0)
+		if (level % 10 == 0 && level <= 50)
 		{
 			if (! gotHighscoreAt10LevelProperty)
 			{

@@ -23,8 +23,8 @@ public class Vehicle : MonoBehaviour {
 	public Animator animator;
 	public float EnterTime = 1.0f;
 	public float LeaveTime = 1.0f;
+	public PassengersGameScene gameScript;
 
-	protected PassengersGameScene gameScript;
 	private int maxPassengers;
 	private bool entered = false;
 	private bool registeredAsFull = false;

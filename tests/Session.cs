@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+/// <summary>
+/// The game as the README starts it: the example in a process of its own, on a device (a PlayerPrefs
+/// file) of its own, fed commands; or, where a test must reach inside, the example in this process.
+/// </summary>
+public sealed class Session : IDisposable
+{
+	public readonly string Prefs = Path.GetTempFileName ();
+	readonly Process process;
+	/// <summary>All that the game printed.</summary>
+	public readonly StringBuilder Log = new StringBuilder ();
+	static bool startedHere;
+
+	public Session (string prefs = "", string lang = "en_US.UTF-8", bool inProcess = false)
+	{
+		File.WriteAllText (Prefs, prefs.Replace (' ', '\n'));
+		if (inProcess) {
+			if (startedHere) throw new InvalidOperationException ("one engine a process");
+			startedHere = true;
+			Environment.SetEnvironmentVariable ("PLAYERPREFS", Prefs);
+			Capture (Program.Start);
+			return;
+		}
+		var info = new ProcessStartInfo ("dotnet", Path.Combine (AppContext.BaseDirectory, "Example.dll")) {
+			RedirectStandardInput = true, RedirectStandardOutput = true
+		};
+		info.Environment ["PLAYERPREFS"] = Prefs;
+		info.Environment ["LANG"] = lang;
+		process = Process.Start (info);
+	}
+
+	/// <summary>Runs the commands and returns what the game printed.</summary>
+	public string Do (string commands)
+	{
+		string output = Run (commands);
+		Log.Append (output);
+		return output;
+	}
+
+	string Run (string commands)
+	{
+		if (process == null) return Capture (() => { foreach (string line in commands.Split ('\n')) Program.Execute (line); });
+		process.StandardInput.WriteLine (commands.Trim () + "\nwait 0");
+		var output = new StringBuilder ();
+		for (string line = process.StandardOutput.ReadLine (); line != "> wait 0"; line = process.StandardOutput.ReadLine ()) {
+			if (line == null) throw new InvalidOperationException ("the game stopped:\n" + output);
+			output.AppendLine (line);
+		}
+		return output.ToString ();
+	}
+
+	static string Capture (Action action)
+	{
+		TextWriter console = Console.Out;
+		var output = new StringWriter ();
+		Console.SetOut (output);
+		try { action (); } finally { Console.SetOut (console); }
+		return output.ToString ();
+	}
+
+	public Screen Look () { return new Screen (Do ("show")); }
+
+	/// <summary>
+	/// Drags a queue group into a ready vehicle of its colour with room for it, the one that fills
+	/// most seats, any group into the octopus; false when none fits.
+	/// </summary>
+	public bool Move ()
+	{
+		Screen screen = Look ();
+		var moves = from lane in screen.Lanes
+			where lane.State == "ready"
+			from guy in screen.Queue
+			where guy.Position == 1 && (lane.Kind == "Octopus" || guy.Color == lane.Color && guy.Size <= lane.Free)
+			orderby guy.Size == lane.Free descending, guy.Size descending
+			select "drag " + guy.Place + " " + lane.Lane;
+		string move = moves.FirstOrDefault ();
+		if (move == null) return false;
+		Do (move + "\nwait 0.3");
+		return true;
+	}
+
+	/// <summary>Moves until the level label shows the next level or no move is left.</summary>
+	public Screen PlayLevel ()
+	{
+		Screen screen = Look ();
+		string level = screen.Label ("Level");
+		for (int tries = 0; tries < 200 && screen.Label ("Level") == level && !screen.Objects.Contains ("GameOver"); tries++) {
+			if (!Move ()) Do ("wait 0.5");
+			screen = Look ();
+		}
+		return screen;
+	}
+
+	public void Dispose ()
+	{
+		if (process != null) {
+			process.StandardInput.Close ();
+			process.WaitForExit ();
+		}
+		File.Delete (Prefs);
+	}
+}
+
+/// <summary>What the example's show command printed.</summary>
+public class Screen
+{
+	public string Scene;
+	public List<string> Objects = new List<string> ();
+	public Dictionary<string, string> Labels = new Dictionary<string, string> ();
+	public List<(int Place, string Color, int Position, int Size)> Queue = new List<(int, string, int, int)> ();
+	public List<(int Lane, string Color, string Kind, int Free, string State)> Lanes = new List<(int, string, string, int, string)> ();
+	public string Crabs = "", Music = "";
+	public readonly string Text;
+
+	public Screen (string text)
+	{
+		Text = text;
+		foreach (string line in text.Split ('\n').Select (l => l.TrimEnd ())) {
+			string[] parts = line.Split (": ", 2);
+			string[] words = line.Split (' ');
+			switch (parts [0]) {
+			case "scene": Scene = parts [1]; break;
+			case "objects": Objects = parts [1].Split (", ").ToList (); break;
+			case "labels": Labels = parts [1].Split (", ").Where (l => l.Contains ('=')).ToDictionary (l => l.Split ('=') [0], l => l.Split ('=', 2) [1]); break;
+			case "crabs": Crabs = parts [1]; break;
+			case "music": Music = parts [1]; break;
+			case "queue":
+				foreach (string guy in words.Skip (1)) {
+					string[] f = guy.Split (':', '(', '/', ')');
+					Queue.Add ((int.Parse (f [0]), f [1], f.Length > 2 ? int.Parse (f [2]) : 1, f.Length > 2 ? int.Parse (f [3]) : 1));
+				}
+				break;
+			default:
+				if (line.StartsWith ("lane ")) {
+					bool octopus = words [2] == "Octopus";
+					string[] load = words [octopus ? 3 : 4].Split ('/');
+					Lanes.Add ((int.Parse (words [1].TrimEnd (':')), octopus ? "" : words [2], words [octopus ? 2 : 3],
+						load [1] == "any" ? (load [0] == "0" ? 99 : 0) : int.Parse (load [1]) - int.Parse (load [0]), words.Last ()));
+				}
+				break;
+			}
+		}
+	}
+
+	public string Label (string name) { return Labels.TryGetValue (name, out string text) ? text : null; }
+}
