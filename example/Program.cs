@@ -114,13 +114,21 @@ public static class Program
 		Frames (1);
 	}
 
+	/// <summary>The active children of a top-level object, in brackets; a path's waypoints are left out.</summary>
+	static string Children (GameObject parent)
+	{
+		List<string> names = parent.GetComponentsInChildren<Transform> ().Where (t => t.parent == parent.transform).Select (t => t.gameObject.name).ToList ();
+		return names.Count == 0 || parent.GetComponent<EditorPathScript> () != null ? "" : "(" + string.Join (" ", names) + ")";
+	}
+
 	/// <summary>Prints the screen: scene, active top-level objects, labels, queue, lanes, crabs and music.</summary>
 	static void Show ()
 	{
 		List<GameObject> active = Engine.ActiveObjects ().ToList ();
 		Console.WriteLine ("scene: " + Engine.Scene);
-		Console.WriteLine ("objects: " + string.Join (", ", active.Where (o => o.transform.parent == null).Select (o => o.name)));
-		Console.WriteLine ("labels: " + string.Join (", ", All<tk2dTextMesh> ().Where (l => l.text != "").Select (l => l.gameObject.name + "=" + l.text)));
+		Console.WriteLine ("objects: " + string.Join (", ", active.Where (o => o.transform.parent == null && o.GetComponent<Guy> () == null
+			&& o.GetComponent<Vehicle> () == null).Select (o => o.name + Children (o))));
+		Console.WriteLine ("labels: " + string.Join (", ", All<tk2dTextMesh> ().Where (l => l.text != "").Select (l => l.gameObject.name + "=" + l.text + (l.font != null ? "{" + l.font.name + "}" : ""))));
 		List<Guy> queue = All<Guy> ().Where (g => !g.seated).OrderByDescending (g => g.targetWayPointID).ToList ();
 		if (queue.Count > 0) {
 			Console.WriteLine ("queue: " + string.Join (" ", queue.Select (g => (24 - g.targetWayPointID) + ":" + ColorNames [g.colorNumber]

@@ -150,8 +150,11 @@ static class Scenes
 		home.PG_Popup = gate;
 		MusicManager music = home.gameObject.AddComponent<MusicManager> ();
 		music.NewMusic = new AudioClip ("HomeMusic");
+		// The music object plays the home music from the start; MusicSingleton keeps the first one.
 		GameObject gameMusic = Make ("GameMusic");
-		gameMusic.AddComponent<AudioSource> ();
+		AudioSource musicSource = gameMusic.AddComponent<AudioSource> ();
+		musicSource.clip = music.NewMusic;
+		musicSource.Play ();
 		gameMusic.AddComponent<MusicSingleton> ();
 
 		home.LoadingBG = Add<tk2dSprite> ("LoadingBG");
@@ -203,7 +206,7 @@ static class Scenes
 			crab.skeletonAnimation = crab.gameObject.AddComponent<SkeletonAnimation> ();
 			crab.skeletonAnimation.AnimationName = "idleLeft";
 			crab.skeletonAnimation.loop = true;
-			crab.animator = crab.gameObject.AddComponent<Animator> ();
+			crab.animator = Clip (crab.gameObject, (0f, "AnimateEnterSpine"), (0f, "ShowShadow"));
 			crab.gameObject.AddComponent<Easy2DShadow> ();
 			crab.StartsLeft = i < 3;
 			game.Crabs [i] = crab;

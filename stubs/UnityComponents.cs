@@ -68,7 +68,9 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public float volume = 1f;
+		float level = 1f;
+		/// <summary>From 0 to 1, as in Unity.</summary>
+		public float volume { get { return level; } set { level = Math.Clamp (value, 0f, 1f); } }
 		public AudioClip clip;
 		public bool isPlaying;
 		public void Play () { isPlaying = true; }

@@ -66,31 +66,77 @@ public sealed class Session : IDisposable
 
 	public Screen Look () { return new Screen (Do ("show")); }
 
-	/// <summary>
-	/// Drags a queue group into a ready vehicle of its colour with room for it, the one that fills
-	/// most seats, any group into the octopus; false when none fits.
-	/// </summary>
-	public bool Move ()
+	/// <summary>Starts a game in a mode ("Puzzle", "Time", "Kids"), past the tutorial, with its vehicles ready.</summary>
+	public Screen Start (string mode, int seed = 1)
 	{
-		Screen screen = Look ();
-		var moves = from lane in screen.Lanes
-			where lane.State == "ready"
-			from guy in screen.Queue
-			where guy.Position == 1 && (lane.Kind == "Octopus" || guy.Color == lane.Color && guy.Size <= lane.Free)
-			orderby guy.Size == lane.Free descending, guy.Size descending
-			select "drag " + guy.Place + " " + lane.Lane;
-		string move = moves.FirstOrDefault ();
-		if (move == null) return false;
-		Do (move + "\nwait 0.3");
-		return true;
+		Screen screen = new Screen (Do ("seed " + seed + "\nclick HomeScene Play" + mode + "Mode\nwait 2\nshow"));
+		if (screen.Has ("Tutorial")) Do ("click GameScene TutorialFinished\nclick Tutorial HideMe");
+		return new Screen (Do ("wait 5\nshow"));
 	}
 
-	/// <summary>Moves until the level label shows the next level or no move is left.</summary>
+	/// <summary>
+	/// "PLACE LANE": the first guy of a queue group and a ready vehicle of its colour with room for
+	/// it, the one that seats most guys over the next three moves, counting the friendships that
+	/// closing a gap makes; the octopus takes the mission's colour first. Null when none fits.
+	/// </summary>
+	public static string NextMove (Screen screen)
+	{
+		var groups = screen.Queue.Where (g => g.Position == 1).Select (g => (g.Color, g.Size, g.Place)).ToList ();
+		var lanes = screen.Lanes.Where (l => l.State == "ready").ToList ();
+		if (lanes.Any (l => l.Kind == "Octopus")) {
+			string mission = (screen.Labels.GetValueOrDefault ("MissionAmount") ?? "").ToLower ();
+			return groups.OrderByDescending (g => mission.Contains ("{" + g.Color)).ThenByDescending (g => g.Size)
+				.Select (g => g.Place + " 1").FirstOrDefault ();
+		}
+		(int seats, string move) best = (0, null);
+		for (int g = 0; g < groups.Count; g++) {
+			foreach (var lane in lanes.Where (l => l.Color == groups [g].Color && l.Free >= groups [g].Size)) {
+				int seats = groups [g].Size + Seats (Without (groups, g), lanes.Select (l => (l.Color, l.Free - (l == lane ? groups [g].Size : 0))).ToList (), 2);
+				if (seats > best.seats) best = (seats, groups [g].Place + " " + lane.Lane);
+			}
+		}
+		return best.move;
+	}
+
+	static int Seats (List<(string Color, int Size, int Place)> groups, List<(string Color, int Free)> lanes, int depth)
+	{
+		int best = 0;
+		for (int g = 0; depth > 0 && g < groups.Count; g++) {
+			int lane = lanes.FindIndex (l => l.Color == groups [g].Color && l.Free >= groups [g].Size);
+			if (lane < 0) continue;
+			var after = lanes.ToList ();
+			after [lane] = (after [lane].Color, after [lane].Free - groups [g].Size);
+			best = Math.Max (best, groups [g].Size + Seats (Without (groups, g), after, depth - 1));
+		}
+		return best;
+	}
+
+	/// <summary>The queue's groups once group g has gone: the groups on either side of it join when their colours match.</summary>
+	static List<(string Color, int Size, int Place)> Without (List<(string Color, int Size, int Place)> groups, int g)
+	{
+		var after = groups.ToList ();
+		after.RemoveAt (g);
+		if (g > 0 && g < after.Count && after [g - 1].Color == after [g].Color) {
+			after [g - 1] = (after [g].Color, after [g - 1].Size + after [g].Size, after [g - 1].Place);
+			after.RemoveAt (g);
+		}
+		return after;
+	}
+
+	/// <summary>Drags the next move's group into its vehicle; false when none fits.</summary>
+	public bool Move ()
+	{
+		string move = NextMove (Look ());
+		if (move != null) Do ("drag " + move + "\nwait 0.3");
+		return move != null;
+	}
+
+	/// <summary>Moves until the level label shows the next level, the game is over or won.</summary>
 	public Screen PlayLevel ()
 	{
 		Screen screen = Look ();
 		string level = screen.Label ("Level");
-		for (int tries = 0; tries < 200 && screen.Label ("Level") == level && !screen.Objects.Contains ("GameOver"); tries++) {
+		for (int tries = 0; tries < 200 && screen.Label ("Level") == level && !screen.Has ("GameOver") && !screen.Has ("YouWin"); tries++) {
 			if (!Move ()) Do ("wait 0.5");
 			screen = Look ();
 		}
@@ -148,5 +194,9 @@ public class Screen
 		}
 	}
 
-	public string Label (string name) { return Labels.TryGetValue (name, out string text) ? text : null; }
+	/// <summary>A label's text, without the {font} that follows it.</summary>
+	/// <summary>Whether the object is on screen (at the top level).</summary>
+	public bool Has (string name) { return Objects.Any (o => o == name || o.StartsWith (name + "(")); }
+
+	public string Label (string name) { return Labels.TryGetValue (name, out string text) ? text.Split ('{') [0] : null; }
 }
