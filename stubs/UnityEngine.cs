@@ -67,7 +67,8 @@ namespace UnityEngine
 		{
 			this.name = name;
 			Engine.objects.Add (this);
-			transform = AddComponent<Transform> ();
+			transform = new Transform { gameObject = this };
+			components.Add (transform);
 		}
 
 		public bool activeSelf { get { return active; } }
@@ -75,10 +76,15 @@ namespace UnityEngine
 
 		public void SetActive (bool value)
 		{
-			if (active == value) return;
+			if (active != value) Change (() => active = value);
+		}
+
+		/// <summary>Makes a change and tells each object below whose activity in the hierarchy it turned.</summary>
+		internal void Change (Action change)
+		{
 			List<GameObject> subtree = Subtree ();
 			bool[] wasActive = subtree.Select (o => o.activeInHierarchy).ToArray ();
-			active = value;
+			change ();
 			for (int i = 0; i < subtree.Count; i++) {
 				if (wasActive [i] != subtree [i].activeInHierarchy) Engine.Deliver (subtree [i], !wasActive [i]);
 			}
@@ -202,9 +208,11 @@ namespace UnityEngine
 			get { return parentTransform; }
 			set {
 				Vector3 world = position;
-				if (parentTransform != null) parentTransform.children.Remove (this);
-				parentTransform = value;
-				if (value != null) value.children.Add (this);
+				gameObject.Change (() => {
+					if (parentTransform != null) parentTransform.children.Remove (this);
+					parentTransform = value;
+					if (value != null) value.children.Add (this);
+				});
 				position = world;
 			}
 		}

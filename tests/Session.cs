@@ -79,7 +79,7 @@ public sealed class Session : IDisposable
 	/// it, the one that seats most guys over the next three moves, counting the friendships that
 	/// closing a gap makes; the octopus takes the mission's colour first. Null when none fits.
 	/// </summary>
-	public static string NextMove (Screen screen)
+	public static string NextMove (Screen screen, bool worst = false)
 	{
 		var groups = screen.Queue.Where (g => g.Position == 1).Select (g => (g.Color, g.Size, g.Place)).ToList ();
 		var lanes = screen.Lanes.Where (l => l.State == "ready").ToList ();
@@ -92,7 +92,7 @@ public sealed class Session : IDisposable
 		for (int g = 0; g < groups.Count; g++) {
 			foreach (var lane in lanes.Where (l => l.Color == groups [g].Color && l.Free >= groups [g].Size)) {
 				int seats = groups [g].Size + Seats (Without (groups, g), lanes.Select (l => (l.Color, l.Free - (l == lane ? groups [g].Size : 0))).ToList (), 2);
-				if (seats > best.seats) best = (seats, groups [g].Place + " " + lane.Lane);
+				if (best.move == null || (worst ? seats < best.seats : seats > best.seats)) best = (seats, groups [g].Place + " " + lane.Lane);
 			}
 		}
 		return best.move;
@@ -124,9 +124,9 @@ public sealed class Session : IDisposable
 	}
 
 	/// <summary>Drags the next move's group into its vehicle; false when none fits.</summary>
-	public bool Move ()
+	public bool Move (bool worst = false)
 	{
-		string move = NextMove (Look ());
+		string move = NextMove (Look (), worst);
 		if (move != null) Do ("drag " + move + "\nwait 0.3");
 		return move != null;
 	}
@@ -160,7 +160,7 @@ public class Screen
 	public List<string> Objects = new List<string> ();
 	public Dictionary<string, string> Labels = new Dictionary<string, string> ();
 	public List<(int Place, string Color, int Position, int Size)> Queue = new List<(int, string, int, int)> ();
-	public List<(int Lane, string Color, string Kind, int Free, string State)> Lanes = new List<(int, string, string, int, string)> ();
+	public List<(int Lane, string Color, string Kind, int Free, int Seats, string State)> Lanes = new List<(int, string, string, int, int, string)> ();
 	public string Crabs = "", Music = "";
 	public readonly string Text;
 
@@ -187,7 +187,8 @@ public class Screen
 					bool octopus = words [2] == "Octopus";
 					string[] load = words [octopus ? 3 : 4].Split ('/');
 					Lanes.Add ((int.Parse (words [1].TrimEnd (':')), octopus ? "" : words [2], words [octopus ? 2 : 3],
-						load [1] == "any" ? (load [0] == "0" ? 99 : 0) : int.Parse (load [1]) - int.Parse (load [0]), words.Last ()));
+						load [1] == "any" ? (load [0] == "0" ? 99 : 0) : int.Parse (load [1]) - int.Parse (load [0]),
+						load [1] == "any" ? 0 : int.Parse (load [1]), words.Last ()));
 				}
 				break;
 			}
