@@ -49,11 +49,11 @@ public static class Program
 			Frames ((int)Math.Round (double.Parse (words [1]) * 30));
 			break;
 		case "click":
-			GameObject target = GameObject.Find (words [1]);
-			if (target == null) {
-				Console.WriteLine ("no active object named " + words [1]);
+			GameObject target = GameObject.Find (words [1]), sender = words.Length > 3 ? GameObject.Find (words [3]) : target;
+			if (target == null || sender == null) {
+				Console.WriteLine ("no active object named " + (target == null ? words [1] : words [3]));
 			} else if (words.Length > 3) {
-				target.SendMessage (words [2], GameObject.Find (words [3]).GetComponent<tk2dUIItem> ());
+				target.SendMessage (words [2], sender.GetComponent<tk2dUIItem> ());
 			} else {
 				target.SendMessage (words [2]);
 			}
