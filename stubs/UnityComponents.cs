@@ -91,7 +91,7 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public List<AnimationEvent> clip = new List<AnimationEvent> ();
-		public readonly Dictionary<int, bool> parameters = new Dictionary<int, bool> ();
+		readonly Dictionary<int, bool> parameters = new Dictionary<int, bool> ();
 		float clipTime;
 		int nextEvent;
 		static readonly List<string> names = new List<string> ();

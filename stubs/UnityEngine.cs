@@ -51,7 +51,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>What Resources.Load hands out: builds a fresh copy each time it is instantiated.</summary>
-	public class Prefab : Object
+	internal class Prefab : Object
 	{
 		internal Func<GameObject> build;
 	}

@@ -21,7 +21,6 @@ namespace UnityEngine
 			if (distance <= maxDistanceDelta || distance == 0f) return target;
 			return current + (target - current) * (maxDistanceDelta / distance);
 		}
-		public override string ToString () { return "(" + x.ToString ("0.#") + ", " + y.ToString ("0.#") + ")"; }
 	}
 
 	public struct Vector2
