@@ -90,6 +90,7 @@ namespace UnityEngine
 	/// </summary>
 	public class Animator : Behaviour
 	{
+		/// <summary>The clip's events, in time order.</summary>
 		public List<AnimationEvent> clip = new List<AnimationEvent> ();
 		readonly Dictionary<int, bool> parameters = new Dictionary<int, bool> ();
 		float clipTime;
@@ -113,9 +114,8 @@ namespace UnityEngine
 
 		void Update ()
 		{
-			List<AnimationEvent> events = clip.OrderBy (e => e.time).ToList ();
-			while (nextEvent < events.Count && events [nextEvent].time <= clipTime && isOn) {
-				gameObject.SendMessage (events [nextEvent++].functionName);
+			while (nextEvent < clip.Count && clip [nextEvent].time <= clipTime && isOn) {
+				gameObject.SendMessage (clip [nextEvent++].functionName);
 			}
 			clipTime += Time.deltaTime;
 		}
