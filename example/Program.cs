@@ -24,6 +24,8 @@ public static class Program
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Scenes.Register ();
 		SceneManager.LoadScene ("HomeScene");
+		// The scene is built at the end of the first frame; its Start and first Update come in the second.
+		Engine.Frame ();
 		Engine.Frame ();
 	}
 

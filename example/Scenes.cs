@@ -194,11 +194,11 @@ static class Scenes
 	{
 		GameObject root = Make ("GameScene");
 		PassengersGameScene game = root.AddComponent<PassengersGameScene> ();
+		BlankSounds (game);
 		root.AddComponent<AudioSource> ();
-		root.AddComponent<MusicManager> ();
+		root.AddComponent<MusicManager> ().NewMusic = game.PuzzleModeMusicClip;
 		QueueFriendshipLayout layout = root.AddComponent<QueueFriendshipLayout> ();
 		root.AddComponent<LevelSpecs> ();
-		BlankSounds (game);
 
 		game.LoadingBG = Add<tk2dSprite> ("LoadingBG");
 		for (int i = 0; i < 6; i++) {

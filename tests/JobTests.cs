@@ -11,9 +11,10 @@ public class JobTests
 	public void Start_HomeSceneOpensWithTheModeButtonsAndMusic ()
 	{
 		using var game = new Session ();
-		Screen home = new Screen (game.Do ("wait 1\nshow"));
+		Screen home = new Screen (game.Do ("show"));
 		Assert.Equal ("HomeScene", home.Scene);
-		Assert.True (home.Has ("ModeButtons") && !home.Has ("StartFromButtons"));
+		Assert.True (home.Has ("ModeButtons") && !home.Has ("StartFromButtons") && !home.Has ("ParentalGate"));
+		Assert.Contains ("Title(TitleEN)", home.Objects);
 		Assert.Equal ("HomeMusic, volume 1", home.Music);
 	}
 
@@ -109,7 +110,7 @@ public class JobTests
 	public void KidsMode_RunsFiveMinutesAndEachVehicleTakesOneGroup ()
 	{
 		using var game = new Session ();
-		Screen screen = game.Start ("Kids");
+		Screen screen = game.Start ("Kids", 3);
 		Assert.True (screen.Lanes.All (l => l.Free == 99));
 		screen = new Screen (game.Do ("wait 2.5\nshow"));
 		Assert.Equal ("300", screen.Label ("Time"));
@@ -161,7 +162,7 @@ public class JobTests
 	{
 		using var game = new Session ();
 		Screen first = new Screen (game.Do ("click HomeScene PlayPuzzleMode\nwait 3\nshow"));
-		Assert.True (first.Has ("Tutorial") && first.Queue.Count == 0);
+		Assert.True (first.Has ("Tutorial") && first.Queue.Count == 0 && first.Music == "PuzzleModeMusicClip, volume 1");
 		Assert.NotEmpty (new Screen (game.Do ("click GameScene TutorialFinished\nclick Tutorial HideMe\nwait 5\nshow")).Queue);
 		Screen again = new Screen (game.Do ("click GameScene GoHome\nwait 2\nclick HomeScene PlayPuzzleMode\nwait 3\nshow"));
 		Assert.True (!again.Has ("Tutorial") && again.Queue.Count > 0);
@@ -173,7 +174,7 @@ public class JobTests
 	{
 		string prefs;
 		using (var game = new Session ()) {
-			Assert.Equal ("HomeMusic, volume 0", new Screen (game.Do ("wait 1\nclick MusicBtn Switch\nwait 1\nshow")).Music);
+			Assert.Equal ("HomeMusic, volume 0", new Screen (game.Do ("click MusicBtn Switch\nwait 1\nshow")).Music);
 			Screen inGame = game.Start ("Puzzle");
 			Assert.Equal (("GameMusic", "HomeMusic, volume 0"), (inGame.Objects [0], inGame.Music));
 			prefs = File.ReadAllText (game.Prefs).Replace ('\n', ' ');

@@ -61,7 +61,7 @@ public class PlayRuleTests
 	{
 		int[] bonus = { 0, 0, 2, 3, 4, 5, 0 }, filledBonus = { 0, 0, 5, 7, 10, 12, 15 };
 		using var game = new Session ();
-		game.Start ("Time");
+		game.Start ("Time", 4);
 		game.Do ("wait 3");
 		var seen = new System.Collections.Generic.HashSet<string> ();
 		PlayMoves (game, 14, (size, fills, screen) => {
@@ -80,7 +80,7 @@ public class PlayRuleTests
 	public void NoSpaceLeft_EndsATimeGameBeforeTheClock ()
 	{
 		using var game = new Session ();
-		Screen screen = game.Start ("Time", 10);
+		Screen screen = game.Start ("Time", 36);
 		for (int i = 0; i < 80 && !screen.Has ("GameOver"); i++, screen = game.Look ()) {
 			if (!game.Move (worst: true)) game.Do ("wait 0.5");
 		}
