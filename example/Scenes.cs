@@ -141,8 +141,7 @@ static class Scenes
 		gate.btn0 = buttons [0];
 		gate.btn1 = buttons [1];
 		gate.btn2 = buttons [2];
-		gate.PosSound = new AudioClip ("PosSound");
-		gate.NegSound = new AudioClip ("NegSound");
+		BlankSounds (gate);
 		gate.Text = Label ("PinCode", gate.transform);
 
 		HomeScene home = Add<HomeScene> ("HomeScene");

@@ -285,7 +285,8 @@ public class GameManager : MonoBehaviour
 	public static int GetHighscoreAt10Level (int level)
 	{
 		// Only multiples of ten have a stored score. Levels 10 to 50 map to index 0 to 4, for
-		// example 30 gives 30 / 10 - 1 = 2.
+		// example 30 gives 30 / 10 - 1 = 2; level 0 or above 50 gives an index outside the
+		// five-entry list.
 		if (level % 10 == 0)
 		{
 			if (! gotHighscoreAt10LevelProperty)

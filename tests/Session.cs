@@ -195,9 +195,9 @@ public class Screen
 		}
 	}
 
-	/// <summary>A label's text, without the {font} that follows it.</summary>
 	/// <summary>Whether the object is on screen (at the top level).</summary>
 	public bool Has (string name) { return Objects.Any (o => o == name || o.StartsWith (name + "(")); }
 
+	/// <summary>A label's text, without the {font} that follows it.</summary>
 	public string Label (string name) { return Labels.TryGetValue (name, out string text) ? text.Split ('{') [0] : null; }
 }
