@@ -292,7 +292,7 @@ public class PassengersGameScene : MonoBehaviour {
 		LevelUp ();
 	}
 	void SetupTimeMode() {
-		MM.SwitchBGMusic (PuzzleModeMusicClip);
+		MM.SwitchBGMusic (TimeModeMusicClip);
 		FriendsAllowedInInitializingQueue = true;
 		MovesLabel.gameObject.SetActive (false);
 		TimeLabel.gameObject.SetActive (true);
@@ -356,9 +356,9 @@ public class PassengersGameScene : MonoBehaviour {
 				//countdown
 				if (CountdownStarted) {
 					// Counts down by one step whenever the whole seconds left on the clock
-					// disagree with GameTime - 1. AddBonusTime and ResumeGame shift StartTime by
+					// fall below GameTime - 1. AddBonusTime and ResumeGame shift StartTime by
 					// the same seconds, so this comparison stays in step with GameTime.
-					if (Mathf.FloorToInt (CountdownStartValue - (Time.time - StartTime)) != GameTime - 1) {
+					if (Mathf.FloorToInt (CountdownStartValue - (Time.time - StartTime)) < GameTime - 1) {
 						GameTime--;
 						if (GameTime < 0) {
 							HandleTimeUp ();

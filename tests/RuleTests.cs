@@ -173,6 +173,19 @@ public class RuleTests : IClassFixture<RuleTests.Device>
 		Assert.Equal (30f, Vector3.Distance (boat.position, boatAt), 1);
 	}
 
+	/// <summary>Unity may run the countdown's Update, and so its Go, before the game scene's Update in the same frame.</summary>
+	[Fact]
+	public void TimeClock_HoldsItsFirstSecondWhenGoComesBeforeTheGameSceneUpdates ()
+	{
+		PlayerPrefs.SetInt ("watchedTimeTutorial", 1);
+		SceneManager.LoadScene ("HomeScene");
+		game.Do ("wait 0.04\nclick HomeScene PlayTimeMode\nwait 9");
+		PassengersGameScene scene = GameObject.Find ("GameScene").GetComponent<PassengersGameScene> ();
+		scene.Countdown321GoFinished ();
+		scene.gameObject.SendMessage ("Update");
+		Assert.Equal ("59", new Screen (game.Do ("wait 1.5\nshow")).Label ("Time"));
+	}
+
 	/// <summary>
 	/// Level 59 asks 18 seats of 13 moves, which the test's player clears only now and then: it
 	/// tries seeds until it does.
