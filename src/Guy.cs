@@ -260,20 +260,19 @@ public class Guy : MonoBehaviour {
 			}
 		}
 		else if (!seated) {
-			// This local shadows the field; it holds a throw strength from squared drag length
-			// times frame time, not a time.
-			float touchedTime = (positionWhenTouched - releasedPosition).sqrMagnitude * Time.deltaTime;
+			// The throw strength: squared drag length times frame time.
+			float throwStrength = (positionWhenTouched - releasedPosition).sqrMagnitude * Time.deltaTime;
 			// A quick release is checked for a double tap; if it is one, the release has already
 			// been reported with 1 and nothing more is sent.
-			if (Time.time < this.touchedTime + 0.2f && ReactOnDoubleTap(Camera.main.ScreenToWorldPoint (Input.mousePosition))) {
+			if (Time.time < touchedTime + 0.2f && ReactOnDoubleTap(Camera.main.ScreenToWorldPoint (Input.mousePosition))) {
 				return;
 			}
 			// Releasing at or above the touch point sends zero strength, so only downward releases
 			// carry a value.
 			if (positionWhenTouched.y >= releasedPosition.y) {
-				touchedTime = 0f;
+				throwStrength = 0f;
 			}
-			gameScript.GuyReleased(this, releasedPosition, touchedTime);
+			gameScript.GuyReleased(this, releasedPosition, throwStrength);
 		}
 	}
 
