@@ -307,7 +307,7 @@ public class GameManager : MonoBehaviour
 	/// Returns true only when the score strictly beats the stored one, so an equal score is not a
 	/// new highscore. Levels that are not multiples of ten, and level 60, always return false.
 	/// </summary>
-	public static bool UpdateHighsoreAt10Level (int level, int score)
+	public static bool UpdateHighscoreAt10Level (int level, int score)
 	{
 		if (level % 10 == 0 && level <= 50)
 		{

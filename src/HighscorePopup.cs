@@ -19,7 +19,7 @@ public class HighscorePopup : MonoBehaviour {
 	public GameObject ReplayBtn;
 	public GameObject BackBtn;
 	
-	int NewHighsore;
+	int NewHighscore;
 	bool highscoreHighlighted;
 	
 	/// <summary>
@@ -33,7 +33,7 @@ public class HighscorePopup : MonoBehaviour {
 	/// The score to highlight; 0 is passed from the home menu.
 	/// </summary>
 	public void SetNewHighscore (int value) {
-		NewHighsore = value;
+		NewHighscore = value;
 	}
 
 	void SetMode(string gamemode) {
@@ -80,28 +80,28 @@ public class HighscorePopup : MonoBehaviour {
 			currScore = GameManager.GetHighscorePuzzle(0);
 			// Only the first rank equal to the new score is highlighted, because Highlight sets
 			// the flag that blocks the rest.
-			if (!highscoreHighlighted && currScore == NewHighsore) Highlight (Rank1);
+			if (!highscoreHighlighted && currScore == NewHighscore) Highlight (Rank1);
 			Rank1.text = currScore.ToString();
 			// Empty slots hold 0 and are shown blank.
 			if (Rank1.text == "0") Rank1.text = string.Empty;
 			
 			currScore = GameManager.GetHighscorePuzzle(1);
-			if (!highscoreHighlighted && currScore == NewHighsore) Highlight (Rank2);
+			if (!highscoreHighlighted && currScore == NewHighscore) Highlight (Rank2);
 			Rank2.text = currScore.ToString();			
 			if (Rank2.text == "0") Rank2.text = string.Empty;
 			
 			currScore = GameManager.GetHighscorePuzzle(2);
-			if (!highscoreHighlighted && currScore == NewHighsore) Highlight (Rank3);
+			if (!highscoreHighlighted && currScore == NewHighscore) Highlight (Rank3);
 			Rank3.text = currScore.ToString();
 			if (Rank3.text == "0") Rank3.text = string.Empty;
 			
 			currScore = GameManager.GetHighscorePuzzle(3);
-			if (!highscoreHighlighted && currScore == NewHighsore) Highlight (Rank4);
+			if (!highscoreHighlighted && currScore == NewHighscore) Highlight (Rank4);
 			Rank4.text = currScore.ToString();
 			if (Rank4.text == "0") Rank4.text = string.Empty;
 			
 			currScore = GameManager.GetHighscorePuzzle(4);
-			if (!highscoreHighlighted && currScore == NewHighsore) Highlight (Rank5);
+			if (!highscoreHighlighted && currScore == NewHighscore) Highlight (Rank5);
 			Rank5.text = currScore.ToString();
 			if (Rank5.text == "0") Rank5.text = string.Empty;
 		}
@@ -114,27 +114,27 @@ public class HighscorePopup : MonoBehaviour {
 			TimePassiveLabel.SetActive(false);
 			
 			currScore = GameManager.GetHighscoreTime(0);
-			if (!highscoreHighlighted && currScore == NewHighsore) Highlight (Rank1);
+			if (!highscoreHighlighted && currScore == NewHighscore) Highlight (Rank1);
 			Rank1.text = currScore.ToString();
 			if (Rank1.text == "0") Rank1.text = string.Empty;
 			
 			currScore = GameManager.GetHighscoreTime(1);
-			if (!highscoreHighlighted && currScore == NewHighsore) Highlight (Rank2);
+			if (!highscoreHighlighted && currScore == NewHighscore) Highlight (Rank2);
 			Rank2.text = currScore.ToString();
 			if (Rank2.text == "0") Rank2.text = string.Empty;
 			
 			currScore = GameManager.GetHighscoreTime(2);
-			if (!highscoreHighlighted && currScore == NewHighsore) Highlight (Rank3);
+			if (!highscoreHighlighted && currScore == NewHighscore) Highlight (Rank3);
 			Rank3.text = currScore.ToString();
 			if (Rank3.text == "0") Rank3.text = string.Empty;
 			
 			currScore = GameManager.GetHighscoreTime(3);
-			if (!highscoreHighlighted && currScore == NewHighsore) Highlight (Rank4);
+			if (!highscoreHighlighted && currScore == NewHighscore) Highlight (Rank4);
 			Rank4.text = currScore.ToString();
 			if (Rank4.text == "0") Rank4.text = string.Empty;
 			
 			currScore = GameManager.GetHighscoreTime(4);
-			if (!highscoreHighlighted && currScore == NewHighsore) Highlight (Rank5);
+			if (!highscoreHighlighted && currScore == NewHighscore) Highlight (Rank5);
 			Rank5.text = currScore.ToString();
 			if (Rank5.text == "0") Rank5.text = string.Empty;
 		}

@@ -47,7 +47,7 @@ public class PassengersGameScene : MonoBehaviour {
 	bool CrabsReversed = false;
 	bool IsPuzzleMode;
 	string GameMode;
-	LevelSpecs LevelSpecis;
+	LevelSpecs LevelSpecs;
 	QueueFriendshipLayout FriendshipLayout;
 	public EditorPathScript GuyQueuePath;
 	//counters
@@ -256,7 +256,7 @@ public class PassengersGameScene : MonoBehaviour {
 		//get the component to initialize the Friendshipstate of the guys of the last vehicle
 		FriendshipLayout = GetComponent<QueueFriendshipLayout>();
 
-		LevelSpecis = GetComponent<LevelSpecs>();
+		LevelSpecs = GetComponent<LevelSpecs>();
 
 		SuperCombosInARow = 0;
 
@@ -507,8 +507,8 @@ public class PassengersGameScene : MonoBehaviour {
 		} else {
 			var leftOverMoves = Moves;
 			// Moves left over from the last level are carried into the new level's allotment.
-			Moves = Moves + LevelSpecis.GetMovesForLevel(Level);
-			NewLevelMovesPopup.SetupMoves (LevelSpecis.GetMovesForLevel(Level), leftOverMoves);
+			Moves = Moves + LevelSpecs.GetMovesForLevel(Level);
+			NewLevelMovesPopup.SetupMoves (LevelSpecs.GetMovesForLevel(Level), leftOverMoves);
 			NewLevelMovesPopup.gameObject.SetActive (true);
 		}
 
@@ -583,7 +583,7 @@ public class PassengersGameScene : MonoBehaviour {
 
 	private string GetWOE() {
 		// The best wording is used when at least 2 of the level's moves were left unused.
-		if (LevelSpecis.GetMovesForLevel (Level) >= MovesUsedInCurrentLevel + 2) {
+		if (LevelSpecs.GetMovesForLevel (Level) >= MovesUsedInCurrentLevel + 2) {
 			return "WOE_Spectacular";
 		}
 		string ret;
@@ -649,7 +649,7 @@ public class PassengersGameScene : MonoBehaviour {
 		//dont show at start
 		if (Level > StartLevel) {
 			//octoooopussszzz check
-			if (LevelSpecis.ItsTimeForOctopus (Level - 1)) {
+			if (LevelSpecs.ItsTimeForOctopus (Level - 1)) {
 				//spawn him
 				StartCoroutine (CreateOctopus (2.0f));
 				return;
@@ -665,7 +665,7 @@ public class PassengersGameScene : MonoBehaviour {
 		// score for a later game from that level.
 		if (Level % 10 == 0) {
 			Level10Score = Score + ScoreToAdd;
-			GameManager.UpdateHighsoreAt10Level (Level, Level10Score);
+			GameManager.UpdateHighscoreAt10Level (Level, Level10Score);
 		}
 		LevelClearPopup.SetLevelNr (Level);
 		LevelClearPopup.gameObject.SetActive (true);
@@ -730,7 +730,7 @@ public class PassengersGameScene : MonoBehaviour {
 
 		if (Level % 10 == 0) {
 			Level10Score = Score + ScoreToAdd;
-			GameManager.UpdateHighsoreAt10Level (Level, Level10Score);
+			GameManager.UpdateHighscoreAt10Level (Level, Level10Score);
 		}
 		LevelClearPopup.SetLevelNr (Level);
 		LevelClearPopup.gameObject.SetActive (true);
@@ -744,7 +744,7 @@ public class PassengersGameScene : MonoBehaviour {
 	IEnumerator ShowNewLevelMovesDelayed(){
 		var origLeftOverMoves = Moves;
 		yield return new WaitForSeconds (1.5f);
-		NewLevelMovesPopup.SetupMoves (LevelSpecis.GetMovesForLevel (Level), origLeftOverMoves);
+		NewLevelMovesPopup.SetupMoves (LevelSpecs.GetMovesForLevel (Level), origLeftOverMoves);
 		NewLevelMovesPopup.gameObject.SetActive (true);
 	}
 
@@ -853,9 +853,9 @@ public class PassengersGameScene : MonoBehaviour {
 			}
 			if (capacity == 0) {
 				if (GameMode == "puzzle") {
-					capacity = LevelSpecis.GetVehicleCapacityForLevel (Level, laneNumber);
+					capacity = LevelSpecs.GetVehicleCapacityForLevel (Level, laneNumber);
 				} else if (GameMode == "time") {
-					capacity = LevelSpecis.GetRandomCapacity ();
+					capacity = LevelSpecs.GetRandomCapacity ();
 				} else {
 					capacity = 0;
 				}
@@ -1528,7 +1528,7 @@ public class PassengersGameScene : MonoBehaviour {
 			// colour. Before an octopus level, the mission colour is also held back.
 			if (Array.IndexOf (CurrentVehicleColors, i) == -1) {
 				//wenn octopustime muss eine mission geben mit einer farbe, die nicht im mission sonst auftaucht, die muss immer dran sein bis else
-				if (IsPuzzleMode && Level > 1 && LevelSpecis.ItsTimeForOctopus(Level - 1)) {
+				if (IsPuzzleMode && Level > 1 && LevelSpecs.ItsTimeForOctopus(Level - 1)) {
 					if (OctoMission.GetColor () != i) {
 						nextColors.Add (i);
 					}
@@ -1938,7 +1938,7 @@ public class PassengersGameScene : MonoBehaviour {
 	{
 		// Adds the allotment for the level to the moves left over, matching what the player had
 		// available.
-		var howManyMovesUsed = LevelSpecis.GetMovesForLevel(levelnr) + leftOverMoves;
+		var howManyMovesUsed = LevelSpecs.GetMovesForLevel(levelnr) + leftOverMoves;
 		var startlevel = "L" + StartLevel;
 		var name = "ReachedLevel";
 		var analyticsParams = new Dictionary<string, object>();

@@ -44,10 +44,10 @@ public class RuleTests : IClassFixture<RuleTests.Device>
 	{
 		GameManager.GetHighscoreAt10Level (10);
 		GameManager.HighscoreAt10Level = new List<int> { 0, 0, 0, 0, 0 };
-		Assert.True (GameManager.UpdateHighsoreAt10Level (30, 500));
-		Assert.False (GameManager.UpdateHighsoreAt10Level (30, 500));
-		Assert.False (GameManager.UpdateHighsoreAt10Level (35, 900));
-		Assert.False (GameManager.UpdateHighsoreAt10Level (60, 900));
+		Assert.True (GameManager.UpdateHighscoreAt10Level (30, 500));
+		Assert.False (GameManager.UpdateHighscoreAt10Level (30, 500));
+		Assert.False (GameManager.UpdateHighscoreAt10Level (35, 900));
+		Assert.False (GameManager.UpdateHighscoreAt10Level (60, 900));
 		Assert.Equal ((500, 0), (GameManager.GetHighscoreAt10Level (30), GameManager.GetHighscoreAt10Level (35)));
 		GameManager.GetHighestLevelReached ();
 		GameManager.HighestLevelReached = 20;
