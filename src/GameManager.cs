@@ -550,8 +550,6 @@ public class GameManager : MonoBehaviour
 
 	private static void SendScoreToLeaderboard (int score)
 	{
-		long myScore = score;
-		
 		if (GameMode == "puzzle")
 		{
 			Social.ReportScore (score, LeaderboardPuzzleID, success =>

@@ -1156,7 +1156,7 @@ public class PassengersGameScene : MonoBehaviour {
 		// Only colliders on layer 8 are hit by the downward ray from the release point.
 		int layerVehicle = 8;
 		int maskVehicle = 1 << layerVehicle;
-		RaycastHit2D[] hits = Physics2D.RaycastAll ((Vector2)testPosition,-Vector2.up,100.0f, maskVehicle);
+		RaycastHit2D[] hits = Physics2D.RaycastAll (testPosition,-Vector2.up,100.0f, maskVehicle);
 		BoxCollider2D collider = target.GetComponent<BoxCollider2D>();
 		if (collider != null && hits.Length > 0) {
 			for (int i = 0; i < hits.Length; i++ ) {
@@ -1675,7 +1675,7 @@ public class PassengersGameScene : MonoBehaviour {
 	void UpdateGuySortingOrder(Guy guy) 
 	{
 		// Guys lower on screen get a higher sorting order, so they draw in front.
-		guy.SetSortingOrder ((int)Mathf.Abs (((Guy)guy).transform.localPosition.y));
+		guy.SetSortingOrder ((int)Mathf.Abs (guy.transform.localPosition.y));
 
 	}
 
