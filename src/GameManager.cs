@@ -689,54 +689,54 @@ public class GameManager : MonoBehaviour
 
 	public static void AddSuperCombo ()
 	{
-		string keyGuys = "SC_Collected";
+		string keyCount = "SC_Collected";
 		string keyAch = "50_super_combo";
 	
 		int numGoal = 50;
 	
-		if (! PlayerPrefs.HasKey (keyGuys))
+		if (! PlayerPrefs.HasKey (keyCount))
 		{
-			PlayerPrefs.SetInt (keyGuys, 0);
+			PlayerPrefs.SetInt (keyCount, 0);
 			PlayerPrefs.SetInt (keyAch, 0);
 		}
 	
-		int sentOff = PlayerPrefs.GetInt ("SC_Collected");
+		int superCombos = PlayerPrefs.GetInt (keyCount);
 	
-		if (PlayerPrefs.GetInt ("50_super_combo") == 0) // achievement not yet reached; count
+		if (PlayerPrefs.GetInt (keyAch) == 0) // achievement not yet reached; count
 		{
-			sentOff++;
-			PlayerPrefs.SetInt ("SC_Collected", sentOff);
+			superCombos++;
+			PlayerPrefs.SetInt (keyCount, superCombos);
 	
-			if (sentOff >= numGoal)
+			if (superCombos >= numGoal)
 			{
-				ReportAchievement ("50_super_combo", 100, true);
+				ReportAchievement (keyAch, 100, true);
 			}
 		}
 	}
 
 	public static void AddOctosAccomplished ()
 	{
-		string keyGuys = "OctosAccomplished";
+		string keyCount = "OctosAccomplished";
 		string keyAch = "50_octo";
 		
 		int numGoal = 50;
 		
-		if (! PlayerPrefs.HasKey (keyGuys))
+		if (! PlayerPrefs.HasKey (keyCount))
 		{
-			PlayerPrefs.SetInt (keyGuys, 0);
+			PlayerPrefs.SetInt (keyCount, 0);
 			PlayerPrefs.SetInt (keyAch, 0);
 		}
 		
-		int octosAcc = PlayerPrefs.GetInt ("OctosAccomplished");
+		int octosAcc = PlayerPrefs.GetInt (keyCount);
 		
-		if (PlayerPrefs.GetInt ("50_octo") == 0) // achievement not yet reached; count
+		if (PlayerPrefs.GetInt (keyAch) == 0) // achievement not yet reached; count
 		{
 			octosAcc++;
-			PlayerPrefs.SetInt ("OctosAccomplished", octosAcc);
+			PlayerPrefs.SetInt (keyCount, octosAcc);
 			
 			if (octosAcc >= numGoal)
 			{
-				ReportAchievement ("50_octo", 100, true);
+				ReportAchievement (keyAch, 100, true);
 			}
 		}
 }
