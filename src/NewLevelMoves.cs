@@ -12,7 +12,7 @@ public class NewLevelMoves : MonoBehaviour {
 
 	public PassengersGameScene gameScript;
 
-	private int hasLeftOverMoves = Animator.StringToHash("LeftOverMoves");
+	private int leftOverMovesHash = Animator.StringToHash("LeftOverMoves");
 
 	void OnEnable()
 	{
@@ -21,7 +21,7 @@ public class NewLevelMoves : MonoBehaviour {
 		}
 		// LeftOvers is set in SetupMoves, so SetupMoves must run before the object is enabled for
 		// the animator to get the current value.
-		animator.SetBool (hasLeftOverMoves, LeftOvers);
+		animator.SetBool (leftOverMovesHash, LeftOvers);
 	}
 
 	public void SetupMoves(int newMoves, int leftOverMoves)
